@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Xml.Linq;
 using SharpConfig;
-using PropertyTools.DataAnnotations;
 
 
 namespace HexGenSizer
