@@ -176,14 +176,17 @@ namespace HexGenSizer
             }
         }
         /// <summary>
-        /// This rebuilds the whole configuration from HexList, one section per hexapod. It adds an
-        /// explicit ReadOnly setting, which ReadConfig uses to restore the flag.
+        /// This rebuilds the whole configuration from HexList, one section per editable hexapod:
+        /// LoadDefaultHexapods adds the read-only built-ins at every load, so saving them too would
+        /// list them twice. It adds an explicit ReadOnly setting, which ReadConfig uses to restore
+        /// the flag.
         /// </summary>
         private void UpdateHexapodConfigurationData()
         {
             Configuration CFG = new Configuration();
             foreach (HexapodData HEX in HexList)
             {
+                if (HEX.GetReadOnly()) continue;
                 Section Sec = Section.FromObject<HexapodData>(HEX.GetHexapodName(), HEX);
                 Setting ST1 = new Setting("ReadOnly");
                 ST1.BoolValue = HEX.GetReadOnly();
