@@ -231,9 +231,10 @@ namespace HexGenSizer
                 {
                     if (!st.IsArray)
                     {
-                        // Only values that parse as a double reach the named fields. Any other
-                        // value is checked only as the ReadOnly flag.
-                        if (Double.TryParse(st.StringValue, out D))
+                        // Only values that parse as a double, and the tool offset's x,y,z text,
+                        // reach the named fields. Any other value is checked only as the ReadOnly
+                        // flag.
+                        if (Double.TryParse(st.StringValue, out D) || st.Name == "CarriageToToolOffset")
                         {
                             switch (st.Name)
                             {
