@@ -176,8 +176,8 @@ namespace HexGenSizer
             LengthVect = PlatformPoint - BasePoint;
             // Out of range means the length is outside [MinLength, MinLength + StrutTravel], with
             // 0.002 of slack at each end so a strut sitting exactly on a limit is not flagged.
-            // Example: MinLength 20, StrutTravel 50 gives a valid range of about 20.002 to 69.998.
-            if (((LengthVect.Length + .002) > (StrutTravel + MinLength)) || (LengthVect.Length - 0.002) < (MinLength))
+            // Example: MinLength 20, StrutTravel 50 gives a valid range of about 19.998 to 70.002.
+            if (((LengthVect.Length - .002) > (StrutTravel + MinLength)) || (LengthVect.Length + 0.002) < (MinLength))
             {
                 // Comparing against the default material prevents creating new red materials on
                 // every rebuild while the strut stays out of range.
