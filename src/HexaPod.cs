@@ -167,12 +167,12 @@
                 this.Children.Add(_Struts[i]);
             }
             // Order matters for Transform3DGroup, which applies its children first to last:
-            // translate first, then yaw, pitch and roll. All three rotate about the same
-            // tool-point centre set in UpdateGeometry.
-            _myTransform3DGroup.Children.Add(_TransLatePlatformCoord);
+            // yaw, pitch and roll first, all about the nominal tool point set in UpdateGeometry,
+            // then the translation, so the tool point moves by exactly the tool offset.
             _myTransform3DGroup.Children.Add(_YawTransform3D);
             _myTransform3DGroup.Children.Add(_PitchTransform3D);
             _myTransform3DGroup.Children.Add(_RollTransform3D);
+            _myTransform3DGroup.Children.Add(_TransLatePlatformCoord);
 
             
             Children.Add(_TopPlate);
