@@ -77,6 +77,10 @@
             DependencyPropertyEx.Register<HexapodData, HexaPod>(
            "SelectedHex", new HexapodData(), (s, e) =>
            {
+               // The replaced data object, the shared default among them, is released here.
+               ((HexapodData)e.OldValue).HexConfigChanged -= s.UpdateHex;
+               ((HexapodData)e.OldValue).HexOrientationChanged -= s.UdateOrientation;
+               ((HexapodData)e.OldValue).HexOffsetChanged -= s.UdateOffset;
                s.HexChanged();
            });
 
@@ -141,7 +145,7 @@
             myPointAnimation.From = new Point3D(0, 0, 0);
             myPointAnimation.To = new Point3D(0, 0, 0);
             // Hooks the events of the default data object. HexChanged hooks the new object when
-            // SelectedHex is replaced.
+            // SelectedHex is replaced, and the default is released then.
             SelectedHex.HexConfigChanged += UpdateHex;
             SelectedHex.HexOrientationChanged += UdateOrientation;
             SelectedHex.HexOffsetChanged += UdateOffset;
@@ -194,7 +198,7 @@
 
         private void HexChanged()
         {
-            // Handlers added here are never removed from the previous data object.
+            // The handlers on the previous data object were removed by the property's callback.
             SelectedHex.HexConfigChanged += UpdateHex;
             SelectedHex.HexOrientationChanged += UdateOrientation;
             SelectedHex.HexOffsetChanged += UdateOffset;
