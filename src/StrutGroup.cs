@@ -145,7 +145,7 @@ namespace HexGenSizer
 
         /// <summary>
         /// Materials are taken from the registered defaults here; later changes to the material
-        /// properties only reach the meshes through the colour checks in AppearanceChanged.
+        /// properties reach the meshes through AppearanceChanged.
         /// </summary>
         public StrutGroup()
         {
@@ -171,6 +171,8 @@ namespace HexGenSizer
             MeshBuilder Cone_MeshBuilder = new MeshBuilder(false, false); //Cone
             MeshBuilder FStrut_MeshBuilder = new MeshBuilder(false, false); //Strut
             MeshBuilder MStrut_MeshBuilder = new MeshBuilder(false, false); //Strut
+            _Spheres.Material = this.SphereMaterial;
+            _Cones.Material = this.SphereMaterial;
 
             Vector3D LengthVect = new Vector3D();
             LengthVect = PlatformPoint - BasePoint;
@@ -190,7 +192,7 @@ namespace HexGenSizer
             }
             else
             {
-                if (this._FixedStrut.Material != this.FixedStrutMaterial)
+                if (this._FixedStrut.Material != this.FixedStrutMaterial || this._MovingStrut.Material != this.MovingStrutMaterial)
                 {
                     _FixedStrut.Material = this.FixedStrutMaterial;
                     _MovingStrut.Material = this.MovingStrutMaterial;
