@@ -75,18 +75,16 @@ namespace HexGenSizer
             {
             }
             LoadDefaultHexapods();
-            // Read-only hexapods cannot be deleted, so the Delete menu item follows the selected
-            // hexapod's flag.
+            // Read-only hexapods cannot be deleted, and are not saved because every load adds the
+            // built-ins again, so the Delete and Save menu items follow the selected hexapod's flag.
             DeleteHexapod.IsEnabled = !Hexa.SelectedHex.GetReadOnly();
+            SaveHexapod.IsEnabled = !Hexa.SelectedHex.GetReadOnly();
             this.DataContext = Hexa.SelectedHex;
             HexapodModel.DataContext = Hexa.HexapodList;
             HexapodModel.SelectedIndex = 0;
             Viewprt.Background = new LinearGradientBrush(Properties.Settings.Default.TopColor, Properties.Settings.Default.BottomColor, 90);
             CfgDisplay.BottomFadeColor = Properties.Settings.Default.BottomColor;
             CfgDisplay.TopFadeColor = Properties.Settings.Default.TopColor;
-            // This handler is attached only to the hexapod selected at this moment. Hexapods
-            // selected later are not subscribed here.
-            Hexa.SelectedHex.InternalParameterChange += ForceUpdate;
         }
         private void FileSaveClick(object sender, RoutedEventArgs e)
         {
@@ -336,7 +334,12 @@ namespace HexGenSizer
                             // list stays the same.
                             if ((HexList[i].GetReadOnly() == false)) {
                                 if (MessageBox.Show("A hexapod with the name " + HexList[i].GetHexapodName() + " already exists in the current configuration file.  Click on Yes to overwrite or No to not import this Hexapod", "Duplicate Hexapod Name", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                                {
                                     HexList[i] = TempData;
+                                    // The section is replaced too, so a later save writes the imported values.
+                                    cfgin.Remove(TempData.GetHexapodName());
+                                    cfgin.Add(Section.FromObject<HexapodData>(TempData.GetHexapodName(), TempData));
+                                }
                             }
                             // A duplicate is never appended, whether the user answered Yes or No,
                             // because a Yes has already replaced the entry above.
@@ -373,9 +376,13 @@ namespace HexGenSizer
                 {
                     if (Hexargs.GetHexapodName() == HexapodModelName)
                     {
+                        // The grid's refresh handler moves from the previous hexapod to this one.
+                        Hexa.SelectedHex.InternalParameterChange -= ForceUpdate;
                         Hexa.SelectedHex = Hexargs;
+                        Hexa.SelectedHex.InternalParameterChange += ForceUpdate;
                         this.DataContext = Hexa.SelectedHex;
                         DeleteHexapod.IsEnabled = !Hexargs.GetReadOnly();
+                        SaveHexapod.IsEnabled = !Hexargs.GetReadOnly();
                         ResetViewClick(null, null);
                         return;
                     }
@@ -436,6 +443,8 @@ namespace HexGenSizer
                     }
                     catch
                     {
+                        // The section leaves the configuration again, as the hexapod is not listed.
+                        HexapodConfigurationData.Remove(ss);
                         MessageBox.Show("Cannot save hexapod " + dlg.Answer + " to configuration file " + Properties.Settings.Default.HexFileSetting + ".", "Hexapod Save-As Failed", MessageBoxButton.OK);
                     }
                 }
@@ -532,7 +541,14 @@ namespace HexGenSizer
                 Sec.Add(ST1);
                 CFG.Add(Sec);
                 string ss = SelectFileDlg.FileName;
-                CFG.SaveToFile(ss);
+                try
+                {
+                    CFG.SaveToFile(ss);
+                }
+                catch
+                {
+                    MessageBox.Show("Cannot export hexapod " + Hexa.SelectedHex.GetHexapodName() + " to file " + ss + ".", "Hexapod Export Failed", MessageBoxButton.OK);
+                }
             }
         }
  
