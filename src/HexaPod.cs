@@ -13,7 +13,7 @@
         #region Dependency Properties.
         public static readonly DependencyProperty NominalCarriagePivotZHeightProperty =
           DependencyPropertyEx.Register<double, HexaPod>(
-           "NominalCarriagePivotZHeightProperty", 179.6, (s, e) =>
+           "NominalCarriagePivotZHeight", 179.6, (s, e) =>
            {
                s.UpdateGeometry();
            });
@@ -79,8 +79,8 @@
            {
                // The replaced data object, the shared default among them, is released here.
                ((HexapodData)e.OldValue).HexConfigChanged -= s.UpdateHex;
-               ((HexapodData)e.OldValue).HexOrientationChanged -= s.UdateOrientation;
-               ((HexapodData)e.OldValue).HexOffsetChanged -= s.UdateOffset;
+               ((HexapodData)e.OldValue).HexOrientationChanged -= s.UpdateOrientation;
+               ((HexapodData)e.OldValue).HexOffsetChanged -= s.UpdateOffset;
                s.HexChanged();
            });
 
@@ -147,8 +147,8 @@
             // Hooks the events of the default data object. HexChanged hooks the new object when
             // SelectedHex is replaced, and the default is released then.
             SelectedHex.HexConfigChanged += UpdateHex;
-            SelectedHex.HexOrientationChanged += UdateOrientation;
-            SelectedHex.HexOffsetChanged += UdateOffset;
+            SelectedHex.HexOrientationChanged += UpdateOrientation;
+            SelectedHex.HexOffsetChanged += UpdateOffset;
 
             _YawRotation3D.Axis = new Vector3D(0, 0, 1);
             _PitchRotation3D.Axis = new Vector3D(0, 1, 0);
@@ -200,8 +200,8 @@
         {
             // The handlers on the previous data object were removed by the property's callback.
             SelectedHex.HexConfigChanged += UpdateHex;
-            SelectedHex.HexOrientationChanged += UdateOrientation;
-            SelectedHex.HexOffsetChanged += UdateOffset;
+            SelectedHex.HexOrientationChanged += UpdateOrientation;
+            SelectedHex.HexOffsetChanged += UpdateOffset;
             UpdateGeometry();
             VectorAngleChanged();
         }
@@ -424,16 +424,16 @@
             
             // The manipulator sits at the untransformed tool point, so transforming its position
             // gives the tool point in the base frame.
-            Point3D TestPoint = _myTransform3DGroup.Transform(_TopManip.Position);
+            Point3D ToolPoint = _myTransform3DGroup.Transform(_TopManip.Position);
 
             // FindMinMax changes the transforms but restores them before returning, so the readout
             // and the drawing stay on the accepted pose.
             FindMinMax(ref MinLinear, ref MaxLinear, ref MinRotary, ref MaxRotary);
              
             s = "Tool Position In Work Frame: \n";
-            s += "X: " + TestPoint.X.ToString("f3", CultureInfo.InvariantCulture) + "\n" +
-                 "Y: " + TestPoint.Y.ToString("f3", CultureInfo.InvariantCulture) + "\n" +
-                 "Z: " + TestPoint.Z.ToString("f3", CultureInfo.InvariantCulture) + "\n";
+            s += "X: " + ToolPoint.X.ToString("f3", CultureInfo.InvariantCulture) + "\n" +
+                 "Y: " + ToolPoint.Y.ToString("f3", CultureInfo.InvariantCulture) + "\n" +
+                 "Z: " + ToolPoint.Z.ToString("f3", CultureInfo.InvariantCulture) + "\n";
 
             s += "\nTool Offset From Nominal:\n";
             s +=
@@ -720,7 +720,7 @@
         /// over one second. Each frame goes through VectorAngleChanged, so the motion stops at the
         /// strut limits.
         /// </summary>
-        public void UdateOffset(object sender, EventArgs e)
+        public void UpdateOffset(object sender, EventArgs e)
         {
             myPointAnimation.AutoReverse = false;
             // Starts from the accepted pose rather than the animated value, so a limited move does
@@ -735,7 +735,7 @@
             BeginAnimation(AngleVectorProperty, myPointAnimation);
             BeginAnimation(ToolPositionProperty, myPositionAnimation);
         }
-        public void UdateOrientation(object sender, EventArgs e)
+        public void UpdateOrientation(object sender, EventArgs e)
         {
             myPointAnimation.AutoReverse = false;
             myPointAnimation.From = (Point3D)_CurrentAngleVector;

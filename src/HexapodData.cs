@@ -95,7 +95,7 @@ namespace HexGenSizer
         /// </summary>
         public event EventHandler HexOrientationChanged;
 
-        protected virtual void OnOnHexOrientationChanged(EventArgs e)
+        protected virtual void OnHexOrientationChanged(EventArgs e)
         {
             EventHandler handler = HexOrientationChanged;
             if (handler != null)
@@ -111,7 +111,7 @@ namespace HexGenSizer
         /// </summary>
         public event EventHandler HexOffsetChanged;
 
-        protected virtual void OnOnHexOffsetChanged(EventArgs e)
+        protected virtual void OnHexOffsetChanged(EventArgs e)
         {
             EventHandler handler = HexOffsetChanged;
             if (handler != null)
@@ -421,7 +421,7 @@ namespace HexGenSizer
         [DisplayName("A,B,C")]
         public Point3D AngleVector
         {
-            set { if (_AngleVector != value) { _AngleVector = value; OnOnHexOrientationChanged(new EventArgs()); } }
+            set { if (_AngleVector != value) { _AngleVector = value; OnHexOrientationChanged(new EventArgs()); } }
             get { return _AngleVector; }
         }
 
@@ -433,7 +433,7 @@ namespace HexGenSizer
         public Point3D ToolFramePosition
         {
             // No equality check, so assigning the same position still raises the event.
-            set { _ToolFramePosition = value; OnOnHexOrientationChanged(new EventArgs()); }
+            set { _ToolFramePosition = value; OnHexOrientationChanged(new EventArgs()); }
             get { return _ToolFramePosition; }
         }
     }
