@@ -100,10 +100,10 @@ namespace HexGenSizer
                 // The configuration is rebuilt from HexList before writing, so sections left over
                 // from deleted hexapods are not saved.
                 UpdateHexapodConfigurationData();
-                string thingy = SelectFileDlg.FileName;
+                string FileName = SelectFileDlg.FileName;
                 try
                 {
-                    HexapodConfigurationData.SaveToFile(thingy);
+                    HexapodConfigurationData.SaveToFile(FileName);
                     // The remembered file path changes only after the write has succeeded.
                     Properties.Settings.Default.HexFileSetting = SelectFileDlg.FileName;
                     Properties.Settings.Default.Save();
@@ -111,42 +111,39 @@ namespace HexGenSizer
                 }
                 catch
                 {
-                    MessageBox.Show("Cannot save configuration file " + thingy, "File Save Failed", MessageBoxButton.OK);
+                    MessageBox.Show("Cannot save configuration file " + FileName, "File Save Failed", MessageBoxButton.OK);
                 }
             }
         }
         private void FileOpenClick(object sender, RoutedEventArgs e)
         {
+            OpenFileDialog OpenFileDlg = new OpenFileDialog();
+            OpenFileDlg.FileName = "";
+            OpenFileDlg.Filter = "NexHex config file|*.dat|All Files | *.*";
+            bool? result = OpenFileDlg.ShowDialog();
+            if (result == true)
             {
-                OpenFileDialog OpenFileDlg = new OpenFileDialog();
-                OpenFileDlg.FileName = "";
-                OpenFileDlg.Filter = "NexHex config file|*.dat|All Files | *.*";
-                bool? result = OpenFileDlg.ShowDialog();
-                if (result == true)
+                try
                 {
-                    string thingy = OpenFileDlg.FileName;
-                    try
-                    {
-                        // A file that fails to parse leaves the current lists untouched, because
-                        // the exception is thrown before ReadConfig clears them.
-                        HexapodConfigurationData = Configuration.LoadFromFile(OpenFileDlg.FileName);
-                        ReadConfig(HexapodConfigurationData, false, null);
-                        LoadDefaultHexapods();
-                        // ItemsSource is cleared and set again so the combo box reads the changed
-                        // list; the list itself raises no change notice here.
-                        HexapodModel.ClearValue(ItemsControl.ItemsSourceProperty);
-                        HexapodModel.SetValue(ItemsControl.ItemsSourceProperty, Hexa.HexapodList);
-                        HexapodModel.SelectedIndex = 0;
-                        Properties.Settings.Default.HexFileSetting = OpenFileDlg.FileName;
-                        Properties.Settings.Default.Save();
-
-                    }
-                    catch
-                    {
-                        MessageBox.Show("Invalid Data in Hex Configuration File. File not loaded", "Invalid File format", MessageBoxButton.OK);
-                    }
+                    // A file that fails to parse leaves the current lists untouched, because
+                    // the exception is thrown before ReadConfig clears them.
+                    HexapodConfigurationData = Configuration.LoadFromFile(OpenFileDlg.FileName);
+                    ReadConfig(HexapodConfigurationData, false, null);
+                    LoadDefaultHexapods();
+                    // ItemsSource is cleared and set again so the combo box reads the changed
+                    // list; the list itself raises no change notice here.
+                    HexapodModel.ClearValue(ItemsControl.ItemsSourceProperty);
+                    HexapodModel.SetValue(ItemsControl.ItemsSourceProperty, Hexa.HexapodList);
+                    HexapodModel.SelectedIndex = 0;
+                    Properties.Settings.Default.HexFileSetting = OpenFileDlg.FileName;
+                    Properties.Settings.Default.Save();
 
                 }
+                catch
+                {
+                    MessageBox.Show("Invalid Data in Hex Configuration File. File not loaded", "Invalid File format", MessageBoxButton.OK);
+                }
+
             }
         }
         private void FileSaveAsClick(object sender, RoutedEventArgs e)
@@ -158,18 +155,17 @@ namespace HexGenSizer
             bool? Result = SelectFileDlg.ShowDialog();
             if (Result == true)
             {
-                string thingy;
-                thingy = SelectFileDlg.FileName;
+                string FileName = SelectFileDlg.FileName;
                 UpdateHexapodConfigurationData();
                 try
                 {
-                    HexapodConfigurationData.SaveToFile(thingy);
+                    HexapodConfigurationData.SaveToFile(FileName);
                     Properties.Settings.Default.HexFileSetting = SelectFileDlg.FileName;
                     Properties.Settings.Default.Save();
                 }
                 catch
                 {
-                    MessageBox.Show("Cannot save configuration file " + thingy, "File Save Failed", MessageBoxButton.OK);
+                    MessageBox.Show("Cannot save configuration file " + FileName, "File Save Failed", MessageBoxButton.OK);
                 }
             }
         }
@@ -186,9 +182,9 @@ namespace HexGenSizer
             {
                 if (HEX.GetReadOnly()) continue;
                 Section Sec = Section.FromObject<HexapodData>(HEX.GetHexapodName(), HEX);
-                Setting ST1 = new Setting("ReadOnly");
-                ST1.BoolValue = HEX.GetReadOnly();
-                Sec.Add(ST1);
+                Setting ReadOnlySetting = new Setting("ReadOnly");
+                ReadOnlySetting.BoolValue = HEX.GetReadOnly();
+                Sec.Add(ReadOnlySetting);
                 CFG.Add(Sec);
             }
             HexapodConfigurationData = CFG;
@@ -283,20 +279,17 @@ namespace HexGenSizer
                                     }
                                 case "CarriageToToolOffset":
                                     {
-                                        string[] Temp;
                                         // The offset needs at least three comma-separated numbers.
                                         // If there are fewer, or any of them is not a number, the
                                         // catch sets it to (0, 0, 0).
-                                        Temp = st.StringValue.Split(',');
+                                        string[] Temp = st.StringValue.Split(',');
                                         try
                                         {
-                                            Vector3D R = new Vector3D(Convert.ToDouble(Temp[0]), Convert.ToDouble(Temp[1]), Convert.ToDouble(Temp[2]));
-                                            TempData.CarriageToToolOffset = R;
+                                            TempData.CarriageToToolOffset = new Vector3D(Convert.ToDouble(Temp[0]), Convert.ToDouble(Temp[1]), Convert.ToDouble(Temp[2]));
                                         }
                                         catch
                                         {
-                                            Vector3D R = new Vector3D(0, 0, 0);
-                                            TempData.CarriageToToolOffset = R;
+                                            TempData.CarriageToToolOffset = new Vector3D(0, 0, 0);
                                         }
                                         break;
                                     }
@@ -352,8 +345,7 @@ namespace HexGenSizer
                     {
                         // The section added here has no ReadOnly setting.
                         // UpdateHexapodConfigurationData adds that setting when the file is saved.
-                        Section ss = Section.FromObject<HexapodData>(TempData.GetHexapodName(), TempData);
-                        cfgin.Add(ss);
+                        cfgin.Add(Section.FromObject<HexapodData>(TempData.GetHexapodName(), TempData));
 
                     }
                 }
@@ -372,17 +364,17 @@ namespace HexGenSizer
             {
                 string HexapodModelName = HexapodModel.SelectedItem.ToString();
                 // The first hexapod whose name matches is taken.
-                foreach (HexapodData Hexargs in HexList)
+                foreach (HexapodData Hexapod in HexList)
                 {
-                    if (Hexargs.GetHexapodName() == HexapodModelName)
+                    if (Hexapod.GetHexapodName() == HexapodModelName)
                     {
                         // The grid's refresh handler moves from the previous hexapod to this one.
                         Hexa.SelectedHex.InternalParameterChange -= ForceUpdate;
-                        Hexa.SelectedHex = Hexargs;
+                        Hexa.SelectedHex = Hexapod;
                         Hexa.SelectedHex.InternalParameterChange += ForceUpdate;
                         this.DataContext = Hexa.SelectedHex;
-                        DeleteHexapod.IsEnabled = !Hexargs.GetReadOnly();
-                        SaveHexapod.IsEnabled = !Hexargs.GetReadOnly();
+                        DeleteHexapod.IsEnabled = !Hexapod.GetReadOnly();
+                        SaveHexapod.IsEnabled = !Hexapod.GetReadOnly();
                         ResetViewClick(null, null);
                         return;
                     }
@@ -391,13 +383,12 @@ namespace HexGenSizer
         }
         private void DeleteHexapodClick(object sender, RoutedEventArgs e)
         {
-            int i = 0;
             // The section, the object and the name are removed by the selected hexapod's name,
             // before the selection changes.
             HexapodConfigurationData.Remove(Hexa.SelectedHex.GetHexapodName());
             HexList.Remove(Hexa.SelectedHex);
             Hexa.HexapodList.Remove(Hexa.SelectedHex.GetHexapodName());
-            i =  HexapodModel.SelectedIndex;
+            int i = HexapodModel.SelectedIndex;
             // Selection moves to the previous entry, and an index of 0 stays 0. For example,
             // deleting the item at index 5 selects the new item at index 4.
             if (i >= 1) i--;
@@ -418,14 +409,13 @@ namespace HexGenSizer
                 // file.
                 if (HexList.FindIndex(x => x.GetHexapodName() == HexName) < 0)
                 {
-                    HexapodData TempData = new HexapodData();
                     // The new hexapod starts as a copy of the selected one. It is always editable,
                     // even when copied from a read-only model.
-                    TempData = Hexa.SelectedHex.Copy();
+                    HexapodData TempData = Hexa.SelectedHex.Copy();
                     TempData.SetReadOnly(false);
                     TempData.SetHexapodName(HexName);
-                    Section ss = Section.FromObject<HexapodData>(dlg.Answer, TempData);
-                    HexapodConfigurationData.Add(ss);
+                    Section Sec = Section.FromObject<HexapodData>(dlg.Answer, TempData);
+                    HexapodConfigurationData.Add(Sec);
                     try
                     {
                         // The new hexapod is written to the current file at once. The lists and
@@ -444,7 +434,7 @@ namespace HexGenSizer
                     catch
                     {
                         // The section leaves the configuration again, as the hexapod is not listed.
-                        HexapodConfigurationData.Remove(ss);
+                        HexapodConfigurationData.Remove(Sec);
                         MessageBox.Show("Cannot save hexapod " + dlg.Answer + " to configuration file " + Properties.Settings.Default.HexFileSetting + ".", "Hexapod Save-As Failed", MessageBoxButton.OK);
                     }
                 }
@@ -504,7 +494,6 @@ namespace HexGenSizer
             bool? result = OpenFileDlg.ShowDialog();
             if (result == true)
             {
-                string thingy = OpenFileDlg.FileName;
                 try
                 {
                     Configuration temp = Configuration.LoadFromFile(OpenFileDlg.FileName);
@@ -536,18 +525,18 @@ namespace HexGenSizer
                 // one-section file that Import and Open can read.
                 Configuration CFG = new Configuration();
                 Section Sec = Section.FromObject<HexapodData>(Hexa.SelectedHex.GetHexapodName(), Hexa.SelectedHex);
-                Setting ST1 = new Setting("ReadOnly");
-                ST1.BoolValue = Hexa.SelectedHex.GetReadOnly();
-                Sec.Add(ST1);
+                Setting ReadOnlySetting = new Setting("ReadOnly");
+                ReadOnlySetting.BoolValue = Hexa.SelectedHex.GetReadOnly();
+                Sec.Add(ReadOnlySetting);
                 CFG.Add(Sec);
-                string ss = SelectFileDlg.FileName;
+                string FileName = SelectFileDlg.FileName;
                 try
                 {
-                    CFG.SaveToFile(ss);
+                    CFG.SaveToFile(FileName);
                 }
                 catch
                 {
-                    MessageBox.Show("Cannot export hexapod " + Hexa.SelectedHex.GetHexapodName() + " to file " + ss + ".", "Hexapod Export Failed", MessageBoxButton.OK);
+                    MessageBox.Show("Cannot export hexapod " + Hexa.SelectedHex.GetHexapodName() + " to file " + FileName + ".", "Hexapod Export Failed", MessageBoxButton.OK);
                 }
             }
         }
@@ -562,8 +551,6 @@ namespace HexGenSizer
             var window = new PropertyTools.Wpf.PropertyDialog();
             window.DataContext = CfgDisplay;
             window.ShowDialog();
-            Point point0 = new Point();
-            Point point1 = new Point(0, Viewprt.DesiredSize.Height);
             // At an angle of 90 the gradient runs from TopFadeColor at the top to BottomFadeColor
             // at the bottom, the same as at startup.
             Viewprt.Background = new LinearGradientBrush(CfgDisplay.TopFadeColor, CfgDisplay.BottomFadeColor, 90);
