@@ -315,11 +315,10 @@
                 SelectedHex.PlatformPivotRadius*Math.Sin((30 - SelectedHex.PlatformPivotAngleSeparation/2)*Math.PI/180),
                 NominalCarriagePivotZHeight);
                     
-            Vector3D Length = new Vector3D(0, 0, 0);
             // Strut 0 at the nominal pose is taken as mid-travel for all six struts. The valid
             // range is that length plus or minus half of StrutTravel. Example: a nominal length of
             // 200 with 40 travel gives a range of 180 to 220.
-            Length = Point3D.Subtract(_BasePoints[0],_PlatformPoints[0]);
+            Vector3D Length = Point3D.Subtract(_BasePoints[0],_PlatformPoints[0]);
             MinStrutLength = Length.Length - SelectedHex.StrutTravel / 2;
             // setup each strut
             for (int i = 0; i < 6; i++)
@@ -518,16 +517,12 @@
         /// </summary>
         private void FindMinMax(ref Vector3D MinLinear, ref Vector3D MaxLinear, ref Vector3D MinRotary, ref Vector3D MaxRotary)
         {
-            Vector3D Current = new Vector3D(0,0,0);
-            Current = _CurrentToolPosition;
-            Vector3D CurrentLinear = new Vector3D(0,0,0);
-            CurrentLinear = Current;
-            Vector3D CurrentAngle = new Vector3D(0,0,0);
-            CurrentAngle = _CurrentAngleVector;
+            Vector3D Current = _CurrentToolPosition;
+            Vector3D CurrentLinear = Current;
+            Vector3D CurrentAngle = _CurrentAngleVector;
 
             Vector3D Linear = new Vector3D(0, 0, 0);
-            Vector3D Angle = new Vector3D(0, 0, 0);
-            Angle = _CurrentAngleVector;
+            Vector3D Angle = _CurrentAngleVector;
             // A 180 degree target is used only as a far bound. With 0 current roll, the bisection
             // first tries 90, then 45, and so on.
             Angle.X = Angle.X + 180;
@@ -630,10 +625,8 @@
         /// </summary>
         private bool FindMax(ref Vector3D TargetLinear, ref Vector3D TargetAngle, ref Vector3D CurrentLinear, ref Vector3D CurrentAngle)
         {
-            Vector3D LinearDif= new Vector3D(0,0,0);
-            LinearDif = TargetLinear - CurrentLinear;
-            Vector3D AngleDif = new Vector3D(0,0,0);
-            AngleDif = TargetAngle - CurrentAngle;
+            Vector3D LinearDif = TargetLinear - CurrentLinear;
+            Vector3D AngleDif = TargetAngle - CurrentAngle;
             bool Check = true;
             
             Vector3D MidLinear = new Vector3D(0, 0, 0);

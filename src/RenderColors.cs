@@ -13,12 +13,9 @@ namespace HexGenSizer
 
         public RenderColors()
         {
-            // Each field is overwritten on the next line, so the default Color has no effect.
-            this._TopFadeColor = new Color();
             // Alpha is 0, so both colours are fully transparent unless the consumer overrides the
             // alpha.
             this._TopFadeColor = Color.FromArgb(0, 189, 210, 217);
-            this._BottomFadeColor = new Color();
             this._BottomFadeColor = Color.FromArgb(0, 148, 154, 156);
 
         }

@@ -118,8 +118,7 @@ namespace HexGenSizer
         /// </summary>
         void UpdateLength()
         {
-            Vector3D V = new Vector3D();
-            V = PlatformPoint - BasePoint;//get normalized vector of strut length
+            Vector3D V = PlatformPoint - BasePoint;//get normalized vector of strut length
             // Guards against normalizing a zero vector when both points coincide, which would give
             // NaN components.
             if (V.Length > 0)
@@ -174,8 +173,7 @@ namespace HexGenSizer
             _Spheres.Material = this.SphereMaterial;
             _Cones.Material = this.SphereMaterial;
 
-            Vector3D LengthVect = new Vector3D();
-            LengthVect = PlatformPoint - BasePoint;
+            Vector3D LengthVect = PlatformPoint - BasePoint;
             // Out of range means the length is outside [MinLength, MinLength + StrutTravel], with
             // 0.002 of slack at each end so a strut sitting exactly on a limit is not flagged.
             // Example: MinLength 20, StrutTravel 50 gives a valid range of about 19.998 to 70.002.
@@ -205,21 +203,15 @@ namespace HexGenSizer
             LengthVect.Normalize();
 
 
-            Point3D BasePointOffset = new Point3D();
-            Point3D StrutTopOffset = new Point3D();
-            Point3D FixedStrutPoint = new Point3D();
-            Point3D MovingStrutPoint = new Point3D();
-
-
             // Both cones stand half a strut diameter in from the joint centres, so the pipes start
             // where the cones end.
-            StrutTopOffset = PlatformPoint - 0.5 * (LengthVect * StrutDiameter);
-            BasePointOffset = BasePoint + 0.5 * (LengthVect * StrutDiameter);
+            Point3D StrutTopOffset = PlatformPoint - 0.5 * (LengthVect * StrutDiameter);
+            Point3D BasePointOffset = BasePoint + 0.5 * (LengthVect * StrutDiameter);
             // The fixed tube runs from the base end up to MinLength minus one sphere diameter, and
             // the moving tube runs down from the platform end by one sphere diameter plus 0.7 of
             // MinLength, so the two overlap.
-            FixedStrutPoint = BasePoint + (-SphereDiameter + MinLength) * LengthVect;
-            MovingStrutPoint = PlatformPoint - (SphereDiameter + .7 * MinLength) * LengthVect;
+            Point3D FixedStrutPoint = BasePoint + (-SphereDiameter + MinLength) * LengthVect;
+            Point3D MovingStrutPoint = PlatformPoint - (SphereDiameter + .7 * MinLength) * LengthVect;
 
             Sphere_MeshBuilder.AddSphere(this.BasePoint, this.SphereDiameter / 2, 30, 30);
             Sphere_MeshBuilder.AddSphere(this.PlatformPoint, this.SphereDiameter / 2, 30, 30);
